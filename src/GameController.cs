@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using GoogleUniversalAnalytics;
+
+
+
+/// <summary>
+/// Scene component with no members; attaching it adds no behaviour.
+/// </summary>
+public class GameController : MonoBehaviour {
+	
+}
