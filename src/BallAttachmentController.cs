@@ -294,6 +294,7 @@ public class BallAttachmentController : MonoBehaviour {
 	}
 
 	public void PlayGoalInHoleAudio() {
+		_BallAudioSource.PlayOneShot(_BallInGoal);
 	}
 
 

@@ -10,7 +10,7 @@ public class BallData
     public bool isEquipped;
 
     /// <summary>
-    /// Picks which price applies: coinPrice for Cash, levelCost for XP, and neither for Free.
+    /// Picks which price applies: coinPrice for Coins, levelCost for XP, and neither for Free.
     /// </summary>
     public PurchaseCost type;
     public int coinPrice;

@@ -125,7 +125,7 @@ public class BallShop : MonoBehaviour
             _price.text = "Owned";
         }
         
-        else if (_ballData[_itemIterator].type == PurchaseCost.Cash)
+        else if (_ballData[_itemIterator].type == PurchaseCost.Coins)
         {
             _price.text = "Price: " + _ballData[_itemIterator].coinPrice;
             _buttonText.text = "BUY";

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using MoreGamers;
-using ui;
 
 public class CourseController : MonoBehaviour
 {

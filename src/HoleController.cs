@@ -14,5 +14,9 @@ public class HoleController : MonoBehaviour
     }
     public void SetStartCubes(bool state)
     {
+        foreach (GameObject cube in _StartCubes)
+        {
+            cube.SetActive(state);
+        }
     }
 }

@@ -48,9 +48,11 @@ public class LoadLevel2 : MonoBehaviour
 
 	public void NextLevel()
 	{
+		gui.NextHole();
 	}
 
 	public void SkipIntro()
 	{
+		gui.SkipTutorial();
 	}
 }

@@ -171,12 +171,12 @@ public class MainMenuControls : MonoBehaviour
 		RotatePlanet.checkLevelInfo = true;
 
 		// A larger banner is shown on level select and a small square one on theme select.
-		Singleton<MoreGamers>.Instance.banner(Enums.BannerSize.BannerInsane);
+		Singleton<MoreGamers>.Instance.banner(MG.Enums.BannerSize.BannerInsane);
 	}
 	
 	public void returnToThemeSelect()
 	{
-		Singleton<MoreGamers>.Instance.banner(Enums.BannerSize.BannerSmallSquare);
+		Singleton<MoreGamers>.Instance.banner(MG.Enums.BannerSize.BannerSmallSquare);
 		titleScreen.SetActive(true);
 		levelSelect.SetActive(false);
 		// Refreshes theme info after leaving level select.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using moregamers;
 using GoogleUniversalAnalytics;
 
 public class MenuController : MonoBehaviour {

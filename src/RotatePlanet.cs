@@ -376,3 +376,16 @@ public class RotatePlanet : MonoBehaviour {
 
 	}
 }
+
+/// <summary>
+/// The worlds, in the order of RotatePlanet.levelThemes.
+/// </summary>
+public enum PlanetName
+{
+	WILD_WEST,
+	SPACE,
+	FARM,
+	FOREST,
+	HARBOR,
+	RUINS
+}

@@ -667,3 +667,13 @@ public class Savegame
     #endregion
     #endregion
 }
+
+/// <summary>
+/// What the pending cloud save request is for.
+/// </summary>
+public enum SaveState
+{
+    NONE,
+    LOADING,
+    SAVING
+}

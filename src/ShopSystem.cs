@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Coins items are bought, and XP items unlock once the player reaches their level cost.
+/// Coins items are bought, and XP items unlock once the player reaches their level cost. Free items
+/// are always owned; RealMoney items are bought through the store.
 /// </summary>
-public enum PurchaseCost { Coins, XP}
+public enum PurchaseCost { Coins, XP, Free, RealMoney }
 
 public class ShopSystem : MonoBehaviour {
 

@@ -173,6 +173,7 @@ public class loadLevel : MonoBehaviour
 
     public void SkipIntro()
     {
+        gui.SkipTutorial();
     }
 
 }

@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UISprite: only whether it is shown (enabled) matters; nothing is drawn.
+using UnityEngine;
+
+public class UISprite : MonoBehaviour
+{
+}
