@@ -18,7 +18,7 @@ public class loadAd : MonoBehaviour
     private bool IsReceivingAds;
     public bool banner;
 
-    void OnEbable()
+    void OnEnable()
     {
         if (!banner)
         {
