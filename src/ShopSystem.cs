@@ -114,10 +114,10 @@ public class ShopSystem : MonoBehaviour {
         Debug.Log("Current Level: " + AchievementManager.Instance.Level);
         Debug.Log("Level Cost: " + theme.GetLevelCost());
         //if bought, free or level reached then equip
-        if (PlayerPrefs.GetInt(theme.GetSave(), 0) > 0 || theme.IsFree() || (theme.GetPurchaseType() == PurchaseCost.XP && AchievementManager.Instance.Level >= theme.GetLevelCost() ))
+        if (MultiplayerManager.instance.save.GetOwned(theme.GetNumber(), ItemType.THEME) || theme.IsFree() || (theme.GetPurchaseType() == PurchaseCost.XP && AchievementManager.Instance.Level >= theme.GetLevelCost() ))
         {
-            // The equipped item is stored under "Current" plus the item's tag.
-            PlayerPrefs.SetInt("Current" + theme.GetTag(), theme.GetNumber());
+            // The equipped theme is kept by the save, as YesBuy keeps a bought one.
+            MultiplayerManager.instance.save.SetCurrent(ItemType.THEME, theme.GetNumber());
             RefreshPurchases();           
         }
         else if (theme.GetPurchaseType() != PurchaseCost.XP)
