@@ -9,6 +9,7 @@ public class RandomController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		tournamentNumber = 1;
+		max = 0;
 		for(int i = 0; i < RotatePlanet.levelThemes.Length; i++)
 		{
 			if(RotatePlanet.levelThemes[i].released)
