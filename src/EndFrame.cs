@@ -90,12 +90,12 @@ public class EndFrame : MonoBehaviour
 		this.points.text = points.ToString ();
 		
 		// Only the local player's frame gets a results line. It is worded by comparing win counts
-		// with the opponent.
+		// with the opponent's, the AI's being kept under 92.
 		if (resultsText != null && PlayerID == MultiplayerManager.instance._localPlayer.playerNumber) {
 			// No line is shown for a round winner or in a game with one player.
 			if (winner || MultiplayerManager.instance.players.PlayerCount <= 1) {
 				resultsText.text = string.Empty;
-			}else if (winCount.getNumWins (playerID) == winCount.getNumWins (MultiplayerManager.instance.players.GetOpponent().playerNumber)) {
+			}else if (winCount.getNumWins (playerID) == winCount.getNumWins (MultiplayerManager.instance.players.GetOpponent().amIAI ? 92 : MultiplayerManager.instance.players.GetOpponent().playerNumber)) {
 				if (winCount.getNumWins (playerID) == 1) {
 					resultsText.text = "You need to get one more win!";
 				}else if (winCount.getNumWins (playerID) == 0) {
@@ -103,7 +103,7 @@ public class EndFrame : MonoBehaviour
 				}else {
 					resultsText.text = "Better luck next time";
 				}
-			}else if (winCount.getNumWins (playerID) > winCount.getNumWins (MultiplayerManager.instance.players.GetOpponent().playerNumber)) {
+			}else if (winCount.getNumWins (playerID) > winCount.getNumWins (MultiplayerManager.instance.players.GetOpponent().amIAI ? 92 : MultiplayerManager.instance.players.GetOpponent().playerNumber)) {
 				resultsText.text = "Keep going, you're winning!";
 			}else{
 				resultsText.text = "Better luck next time";
