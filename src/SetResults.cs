@@ -49,10 +49,10 @@ public class SetResults : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        float newLevelXP = 0;
+        float newLevelXP = _CurrentXP - AchievementManager.Instance.GetXPForLevel(AchievementManager.Instance.GetLevelForXP((int)_CurrentXP));
 
-        // Each pass adds one XP and moves the bar by 1/nextLevelXP. The bar starts from zero, so
-        // it shows only this match's XP, not progress already held.
+        // Each pass adds one XP and moves the bar by 1/nextLevelXP, from the progress already
+        // held in the current level.
         while (_CurrentXP <= _newXP)
         {
             _CurrentXP++;
