@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A trophy. Its target is the number its id ends in, e.g. "courses_10" is earned on the tenth
-/// award.
+/// A trophy. Its target is the number in its id, e.g. "courses_10" and "win_10_match" are earned
+/// on the tenth award.
 /// </summary>
 [System.Serializable]
 public class Achievement
@@ -14,7 +14,7 @@ public class Achievement
 
 	public int Target
 	{
-		get { return int.Parse(id.Substring(id.LastIndexOf('_') + 1)); }
+		get { return int.Parse(System.Text.RegularExpressions.Regex.Match(id, @"\d+").Value); }
 	}
 }
 
