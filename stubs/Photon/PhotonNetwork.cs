@@ -86,6 +86,8 @@ public static class PhotonNetwork
     static PhotonPlayer localPlayer;
     static Room currentRoom;
     static bool isConnected;
+    // Asked to connect, the server not yet answered: PUN's connected is still false then.
+    static bool connecting;
     static bool insideLobby;
     static bool ready;
     static bool joining;
@@ -103,7 +105,7 @@ public static class PhotonNetwork
         connection++;
         localPlayer = new PhotonPlayer(1, "");
         currentRoom = null;
-        isConnected = insideLobby = ready = joining = false;
+        isConnected = insideLobby = ready = joining = connecting = false;
         sendRate = 20;
         sendRateOnSerialize = 10;
     }
@@ -139,15 +141,17 @@ public static class PhotonNetwork
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
-        if (isConnected)
+        if (isConnected || connecting)
         {
-            Debug.LogWarning("ConnectUsingSettings() failed: the client is already connected.");
+            Debug.LogWarning("ConnectUsingSettings() failed: the client is already connected or connecting.");
             return false;
         }
-        isConnected = true;
+        connecting = true;
         ready = false;
         Answer(delegate
         {
+            connecting = false;
+            isConnected = true;
             Host.Broadcast("OnConnectedToPhoton");
             ready = true;
             insideLobby = true;
@@ -203,11 +207,11 @@ public static class PhotonNetwork
 
     public static void Disconnect()
     {
-        if (!isConnected) return;
+        if (!isConnected && !connecting) return;
         bool wasInRoom = currentRoom != null;
         connection++;
         currentRoom = null;
-        isConnected = insideLobby = ready = joining = false;
+        isConnected = insideLobby = ready = joining = connecting = false;
         Answer(delegate
         {
             if (wasInRoom) Host.Broadcast("OnLeftRoom");

@@ -218,10 +218,13 @@ namespace UnityEngine
             public string userName { get; set; }
             public Texture2D image { get; set; }
 
-            /// <summary>Nobody signs in here: the answer is the current state, false unless a test signed in.</summary>
+            /// <summary>
+            /// Nobody signs in here: the answer is the current state, false unless a test signed in.
+            /// As on the device, it comes back on a later frame, not inside the call.
+            /// </summary>
             public void Authenticate(Action<bool> callback)
             {
-                callback(authenticated);
+                Host.Post(delegate { callback(authenticated); });
             }
         }
     }
