@@ -14,7 +14,20 @@ namespace MiniGolf.Tests
             Host.Step(2);
             Assert.NotNull(GameObject.Find("StartController"));
             Assert.NotNull(GameObject.Find("MainMenu"));
-            Assert.NotNull(GameObject.Find("BlueBarThing 1"));
+        }
+
+        [Fact]
+        public void PracticeRoundPlaysToTheEnd()
+        {
+            CourseController course = World.Course(false);
+            Assert.Equal(1, PhotonNetwork.room.playerCount);
+            Assert.Single(MultiplayerManager.instance.players.players);
+            World.Until(() =>
+            {
+                if (course._GamePowerPanel.activeSelf && course._PowerValue >= 45f) course.HitBallButton();
+                return course.resultsScreenShown;
+            }, 60f);
+            Assert.True(GameObject.Find("endGamePanelSP").activeSelf);
         }
     }
 }

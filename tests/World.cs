@@ -55,6 +55,31 @@ namespace MiniGolf.Tests
             foreach (var s in statics) s.Key.SetValue(null, Copy(s.Value));
         }
 
+        /// <summary>
+        /// A fresh world in the course scene: a practice hole, or a match against the AI opponent, up to
+        /// the local player's first turn.
+        /// </summary>
+        public static CourseController Course(bool againstAI)
+        {
+            MainMenuScreen screen = Menu();
+            if (againstAI)
+            {
+                screen.StartNewMp();
+                Until(() => MultiplayerManager.instance.aiInGame);
+            }
+            else screen.StartNewSp();
+            Until(() => CourseController.Instance != null && CourseController.Instance.gameStarted);
+            MyTurn();
+            return CourseController.Instance;
+        }
+
+        /// <summary>Runs until the local player may shoot: their turn, the power panel up.</summary>
+        public static void MyTurn()
+        {
+            Until(() => MultiplayerManager.instance.players.GetCurrentPlayer() == CourseController.Instance.localPlayer
+                && CourseController.Instance._GamePowerPanel.activeSelf, 30f);
+        }
+
         public static MainMenuScreen Screen()
         {
             GameObject root = GameObject.Find("MainMenu");
