@@ -27,12 +27,6 @@ namespace UnityEngine
             set { gameObjectField.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectField.tag; }
-            set { gameObjectField.tag = value; }
-        }
-
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(); }
@@ -127,25 +121,13 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.finished && c.repeat == null);
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in coroutines) co.finished = true;
-            coroutines.Clear();
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            InvokeRepeating(methodName, time, -1f);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             var co = new Coroutine { methodName = methodName, owner = this, resumeTime = Time.time + time };
             co.repeat = () =>
             {
                 Host.Call(this, methodName, null);
-                if (repeatRate > 0f) co.resumeTime += repeatRate;
-                else co.finished = true;
+                co.resumeTime += repeatRate;
             };
             coroutines.Add(co);
             Host.TrackTimer(co);

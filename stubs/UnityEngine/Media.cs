@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
+        public Color color = new Color(1f, 1f, 1f, 1f);
         public Vector2 mainTextureOffset;
         public int renderQueue = 2000;
         readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();

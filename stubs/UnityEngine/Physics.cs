@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
 
     public class Rigidbody : Component
     {
@@ -23,16 +23,12 @@ namespace UnityEngine
                 if (value) velocity = angularVelocity = Vector3.zero;
             }
         }
-        public float mass = 1f;
         public float drag;
 
+        /// <summary>An impulse on a body of unit mass changes its velocity by the force.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
-            else if (mode == ForceMode.Acceleration) velocity += force * Time.deltaTime;
-            else velocity += force * Time.deltaTime / mass;
+            if (!isKinematic) velocity += force;
         }
     }
 
@@ -40,10 +36,9 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
 
         internal virtual Vector3 Extents { get { return Vector3.zero; } }
-        internal Vector3 Center { get { return transform.position + transform.rotation * center; } }
+        internal Vector3 Center { get { return transform.position; } }
 
         /// <summary>Both shapes are treated as boxes along the world axes for overlap.</summary>
         internal bool Overlaps(Collider other)
@@ -89,7 +84,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
     }
 
     public struct RaycastHit

@@ -1,22 +1,19 @@
 // Stand-in for Unity's engine: Transform, with parents, local and world position and rotation.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentField;
         Vector3 localPositionField;
         Quaternion localRotationField = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         internal void CopyLocal(Transform other)
         {
             localPositionField = other.localPositionField;
             localRotationField = other.localRotationField;
-            localScale = other.localScale;
         }
 
         public Vector3 localPosition
@@ -49,19 +46,10 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationField.eulerAngles; }
-            set { localRotationField = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform root { get { return parentField == null ? this : parentField.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>
         /// Keeps the world position and rotation; both parents are told their children changed. As in
@@ -128,7 +116,5 @@ namespace UnityEngine
             foreach (Transform child in children) if (child.name == name) return child;
             return null;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 }
