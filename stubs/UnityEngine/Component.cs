@@ -117,8 +117,8 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (co.methodName == methodName) co.finished = true;
-            coroutines.RemoveAll(c => c.finished && c.repeat == null);
+                if (co.methodName == methodName && co.repeat == null) co.finished = true;
+            coroutines.RemoveAll(c => c.finished);
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)

@@ -266,8 +266,9 @@ namespace UnityEngine
             {
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb == null || !mb.awoken) continue;
-                foreach (Coroutine co in mb.coroutines) co.finished = true;
-                mb.coroutines.Clear();
+                // Coroutines stop with the object; InvokeRepeating timers go on, as in Unity.
+                foreach (Coroutine co in mb.coroutines) if (co.repeat == null) co.finished = true;
+                mb.coroutines.RemoveAll(x => x.finished);
                 Disable(mb);
             }
             foreach (Transform child in go.transform.children.ToArray())
