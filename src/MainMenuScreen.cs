@@ -234,6 +234,7 @@ public class MainMenuScreen : MonoBehaviour
 	public void StartNewSp()
 	{
 		winCount.resetWins();
+		MultiplayerManager.instance.aiInGame = false;
 		MultiplayerManager.instance.resetStats();
 		if (CourseController.Instance)
 		{
@@ -308,6 +309,8 @@ public class MainMenuScreen : MonoBehaviour
 	/// </summary>
 	void StartMatch()
 	{
+		// Connected but in no room (the menu loaded again from another screen): nothing to start.
+		if (!PhotonNetwork.inRoom) return;
 		winCount.resetWins();
 		MultiplayerManager.instance.loadingText.text = "Waiting for Players: "+PhotonNetwork.room.playerCount+"/"+players;
 

@@ -186,7 +186,8 @@ public class MultiplayerManager : MonoBehaviour {
 		loadLevel.matchesPlayed = 0;
 		Constants2.courseFinished = true;
 		Debug.Log("QUIT GAME AND RETURNING TO MAIN MENU");
-		Application.LoadLevel("Menu");
+		// Leaves as QuitButton does: the disconnect callback loads the menu.
+		PhotonNetwork.Disconnect();
 	}
 	
 	[PunRPC]

@@ -71,26 +71,58 @@ namespace MiniGolf.Tests
             Assert.False(World.Screen().loadScreen.activeSelf);
         }
 
-        [Fact]
-        public void QuittingTheCourseLoadsTheMenu()
+        /// <summary>The menu is back and connected, and the player is in no room.</summary>
+        static MainMenuScreen BackAtTheMenu()
         {
-            // loadLevel.QuitGame: every client quits by RPC, and the menu treats the course as finished.
-            World.Course(true);
-            Assert.Equal(1, loadLevel.matchesPlayed);
-            GameObject.Find("LevelLoader").GetComponent<loadLevel>().QuitGame();
-            World.Until(() => Host.LoadedScene == "Menu" && World.Screen() != null);
-            Assert.Null(GameObject.Find("CourseController"));
-            Assert.Equal(0, loadLevel.matchesPlayed);
-            Assert.Equal(1, AdmobAd.Instance().interstitialShowRequests);
-            Assert.False(Constants2.courseFinished);
-
-            // CourseController.QuitButton disconnects, and the menu connects again.
-            World.Course(false);
-            CourseController.Instance.QuitButton();
             World.Until(() => Host.LoadedScene == "Menu" && World.Screen() != null && World.Screen().conenctingText.text == "Connected");
             Assert.Null(GameObject.Find("CourseController"));
             Assert.False(PhotonNetwork.inRoom);
-            Assert.True(World.Screen().menuScreen.activeSelf);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: ") || l.StartsWith("Error: "));
+            return World.Screen();
+        }
+
+        [Fact]
+        public void QuittingTheCourseLeavesTheRoomAndTheMenuStartsAfresh()
+        {
+            // loadLevel.QuitGame from a practice hole: every client quits by RPC and leaves the room.
+            World.Course(false);
+            Assert.Equal(1, loadLevel.matchesPlayed);
+            GameObject.Find("LevelLoader").GetComponent<loadLevel>().QuitGame();
+            MainMenuScreen screen = BackAtTheMenu();
+            Assert.Equal(0, loadLevel.matchesPlayed);
+            Assert.Equal(1, AdmobAd.Instance().interstitialShowRequests);
+            Assert.False(Constants2.courseFinished);
+            Host.Run(2f);
+            Assert.Equal("Menu", Host.LoadedScene);
+
+            // An online match searches anew, gets its AI opponent, and quits the same way.
+            screen.StartNewMp();
+            World.Until(() => PhotonNetwork.inRoom);
+            Assert.True(PhotonNetwork.room.open);
+            Assert.Equal("Waiting for Players: 1/2", MultiplayerManager.instance.loadingText.text);
+            World.Until(Started);
+            Assert.True(MultiplayerManager.instance.aiInGame);
+            GameObject.Find("LevelLoader").GetComponent<loadLevel>().QuitGame();
+            screen = BackAtTheMenu();
+
+            // A practice hole starts normally; CourseController.QuitButton leaves as well.
+            screen.StartNewSp();
+            World.Until(Started);
+            Assert.Single(MultiplayerManager.instance.players.players);
+            CourseController.Instance.QuitButton();
+            Assert.True(BackAtTheMenu().menuScreen.activeSelf);
+        }
+
+        [Fact]
+        public void TheWorldSelectsMainMenuButtonReloadsAConnectedMenu()
+        {
+            World.Menu();
+            World.Screen().GetComponentsInChildren<MainMenuControls>(true)[0].MainMenu();
+            Host.Step();
+            MainMenuScreen screen = BackAtTheMenu();
+            screen.StartNewSp();
+            World.Until(Started);
+            Assert.Equal("WW_X", Host.LoadedScene);
         }
 
         [Fact]
