@@ -70,6 +70,8 @@ namespace MiniGolfHost
             screen.StartNewSp();
             PlayHole("endGamePanelSP");
             Console.WriteLine("== Hole done: " + GameObject.Find("SingleFrame").GetComponent<EndFrame>().hits.text + " hits");
+            // The practice panel's next-level button opens the results.
+            Until(() => GameObject.Find("NextLevelButton") != null, 5f, "the next-level button");
             GameObject.Find("LevelLoader").GetComponent<loadLevel>().NextLevel();
             SetResults results = AchievementManager.Instance.resultsWindow;
             Until(() => results.exitButton.activeSelf, 30f, "the results");

@@ -163,6 +163,7 @@ public class AdmobAdListener : MonoBehaviour
             Debug.Log(GetType().ToString() + " - OnPresentScreenInterstitial() Fired.");
         }
         //USE THIS TO TRACK ADVERTISEMENT TIMES
+        Analytics.gua.beginHit(GoogleUniversalAnalytics.HitType.Event);
         Analytics.gua.addEventCategory("External Advertisement");
         // The screen name "AdShown" is also sent by OnAdShown under the other category string.
         Analytics.gua.addScreenName("AdShown");
@@ -220,6 +221,7 @@ public class AdmobAdListener : MonoBehaviour
 
         // A banner or interstitial show sends the same "AdShown" screen name as an interstitial
         // present, so both can report one display.
+        Analytics.gua.beginHit(GoogleUniversalAnalytics.HitType.Event);
         Analytics.gua.addEventCategory("External Adverts");
         Analytics.gua.addScreenName("AdShown");
         Analytics.gua.addSessionControl(false);

@@ -958,11 +958,14 @@ public class CourseController : MonoBehaviour
         SoundManager.PlayOnce(gameObject.GetComponent<AudioSource>(), "Lose");
 
         dialogEnded = true;
+		// The turn may pass while the banner shows, so the player and ball that ran out are kept.
+		Player outPlayer = MultiplayerManager.instance.players.GetCurrentPlayer();
+		Transform outBall = BallAttachmentController.Instance._BallTransform;
 		// Running out of shots adds a penalty stroke before the result is shown.
 		MultiplayerManager.instance.players.GetCurrentPlayer().currentPar++;
 		if (outOfShots != null)
 		{
-			if (MultiplayerManager.instance.players.GetOpponent().IsInGoal && MultiplayerManager.instance.players.GetOpponent().currentPar < localPlayer.currentPar)
+			if (MultiplayerManager.instance.players.GetOpponent() != null && MultiplayerManager.instance.players.GetOpponent().IsInGoal && MultiplayerManager.instance.players.GetOpponent().currentPar < localPlayer.currentPar)
 			{
 				youLose.SetActive(true);
 			}
@@ -988,18 +991,26 @@ public class CourseController : MonoBehaviour
 		// this.
 		if (MultiplayerManager.instance.players.PlayerCount > 1)
 		{
-			if (!MultiplayerManager.instance.players.GetCurrentPlayer().amIAI)
+			if (!outPlayer.amIAI)
 			{
-				if (MultiplayerManager.instance.players.GetCurrentPlayer().playerNumber == PhotonNetwork.player.ID)
+				if (outPlayer.playerNumber == PhotonNetwork.player.ID)
 				{
 				    BallAttachmentController.Instance.HideGolfer();
-					BallAttachmentController.Instance._BallTransform.position = _Holes[_HoleIndex]._End.position;
+					outBall.position = _Holes[_HoleIndex]._End.position;
 				}
 			}
 			else
 			{
 			    BallAttachmentController.Instance.HideGolfer();
-				BallAttachmentController.Instance._BallTransform.position = _Holes[_HoleIndex]._End.position;
+				outBall.position = _Holes[_HoleIndex]._End.position;
+			}
+			// The goal credits the player on turn, and the turn has passed by now: the parked
+			// player is put in goal here, and its ball taken off the course as a holed ball is.
+			if (outPlayer.amIAI || outPlayer.playerNumber == PhotonNetwork.player.ID)
+			{
+				outPlayer.IsInGoal = true;
+				outBall.gameObject.SetActive(false);
+				MultiplayerManager.instance.TriggerRPC("InGoal", PhotonTargets.All, outPlayer.playerNumber);
 			}
 		}
 		StopCoroutine("ShowOutOfShots");

@@ -47,6 +47,8 @@ public class Timer : MonoBehaviour
 
     void Update()
     {
+        // The room is gone once the player has left; the scene unloads after this frame.
+        if (PhotonNetwork.room == null) return;
         // Rechecked every frame, so a player leaving or a winner appearing stops a countdown
         // already running.
         if (PhotonNetwork.room.playerCount <= 1 && !MultiplayerManager.instance.aiInGame || GameObject.Find("PlayerList").GetComponent<PlayerList>().CheckForWinner())

@@ -234,9 +234,17 @@ namespace MiniGolf.Tests
         // ---- J10 out of shots ----
 
         [Fact]
-        public void TenthStrokeAddsThePenaltyAndShowsTheBanner()
+        public void TenthStrokeAddsThePenaltyShowsTheBannerAndParksThatBall()
         {
-            CourseController cc = World.Course(true);
+            // Practice: with no opponent the banner shows all the same.
+            CourseController cc = World.Course(false);
+            cc.localPlayer.currentPar = 9;
+            Shoot(cc, p => p <= 5f);
+            World.Until(() => cc.outOfShots.activeSelf, 10f);
+            Assert.Equal(11, cc.localPlayer.currentPar);
+
+            // Match: the turn passes while the banner shows; the ball and player that ran out are parked.
+            cc = World.Course(true);
             // Nine strokes played already on this hole.
             cc.localPlayer.currentPar = 9;
             Shoot(cc, p => p <= 5f);
@@ -244,6 +252,14 @@ namespace MiniGolf.Tests
             World.Until(() => cc.outOfShots.activeSelf, 10f);
             Assert.Equal(11, cc.localPlayer.currentPar);
             Assert.False(cc.youLose.activeSelf);
+            World.Until(() => cc.localPlayer.IsInGoal || cc.localAI.IsInGoal, 5f);
+            Assert.InRange(Vector3.Distance(Scenes.HolePosition, cc.localPlayer.myBall.transform.position), 0f, 0.5f);
+            Assert.True(cc.localPlayer.IsInGoal);
+            Assert.False(cc.localAI.IsInGoal);
+            // The opponent plays on and holes out, which ends the hole.
+            World.Until(() => cc._endGamePanel.activeSelf, 60f);
+            Assert.True(cc.localAI.IsInGoal);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
         }
 
         [Fact]

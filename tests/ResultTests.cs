@@ -205,18 +205,10 @@ namespace MiniGolf.Tests
             Host.Step();
             Assert.Equal("1", World.Find<EndFrame>("SingleFrame").hits.text);
 
-            // The practice panel's own countdown and next-level button.
-            GameObject panel = GameObject.Find("endGamePanelSP");
-            Timer timer = Scenes.Add<Timer>("Timer", panel, false);
-            UILabel text = Scenes.Label("TimerText", panel);
-            GameObject button = Scenes.Obj("NextLevelButton", panel, false);
-            Scenes.Set(timer, "_timerText", text);
-            Scenes.Set(timer, "levelLoader", GameObject.Find("LevelLoader").GetComponent<loadLevel>());
-            Scenes.Set(timer, "NextLevelButton", button);
-            timer.gameObject.SetActive(true);
+            // The practice panel shows its next-level button and counts nothing down.
             Host.Run(16f);
-            Assert.True(button.activeSelf);
-            Assert.Equal("", text.text);
+            Assert.Equal("endGamePanelSP", GameObject.Find("NextLevelButton").transform.parent.name);
+            Assert.Equal("", World.Find<UILabel>("TimerText").text);
             SetResults r = AchievementManager.Instance.resultsWindow;
             Assert.False(r.gameObject.activeSelf);
 
@@ -224,6 +216,11 @@ namespace MiniGolf.Tests
             Assert.True(r.gameObject.activeSelf);
             World.Until(() => r.exitButton.activeSelf, 30f);
             Assert.Equal(25 * (MultiplayerManager.opposingPlayerLevel + 1), MultiplayerManager.instance.save.GetXP());
+
+            // Leaving from the end panel goes back to the menu cleanly.
+            c.QuitButton();
+            World.Until(() => Host.LoadedScene == "Menu", 5f);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
         }
 
         [Fact]

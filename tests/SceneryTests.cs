@@ -55,6 +55,7 @@ namespace MiniGolf.Tests
             Near(Host.Frame * 2f, T("Globe").eulerAngles.y);
             Assert.Equal(new Vector3(0f, 1.5f, 0f), T("Follower").position);
             Near(Time.time * 100f, cam._Angle);
+            Near(cam._Angle, T("MenuCamera").eulerAngles.y);
             World.Until(() => !sparks.isPlaying, 0.1f);
             World.Until(() => sparks.isPlaying, 2.5f);
             Host.Run(1f);

@@ -270,8 +270,8 @@ namespace MiniGolf.Tests
             int before = Analytics.gua.sentHits.Count;
             foreach (string e in new[] { "OnPresentScreenInterstitial", "OnDismissScreenInterstitial", "OnLeaveApplicationInterstitial", "OnAdShown", "OnAdHidden", "OnPresentScreen" })
                 AdmobAdAgent.NativeEvent(e, null);
-            Assert.Equal(new[] { "External Advertisement/AdShown", "External Advertisement/AdDismissed", "External Adverts/AdClicked", "External Adverts/AdShown" },
-                Analytics.gua.sentHits.Skip(before).Select(h => h.category + "/" + h.screenName));
+            Assert.Equal(new[] { "Event/External Advertisement/AdShown", "Event/External Advertisement/AdDismissed", "Event/External Adverts/AdClicked", "Event/External Adverts/AdShown" },
+                Analytics.gua.sentHits.Skip(before).Select(h => h.type + "/" + h.category + "/" + h.screenName));
         }
 
         [Fact]
