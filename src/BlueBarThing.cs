@@ -142,10 +142,12 @@ public class BlueBarThing : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves first, because OpenChangeName reads the name back from the save.
+    /// Saves first, because OpenChangeName reads the name back from the save. A banned or empty
+    /// name is replaced first.
     /// </summary>
     public void SetNewName(string name)
     {
+        name = BannedWords.checkSwearing(name);
         playerName = name;
         MultiplayerManager.instance.save.SetName(name);
         OpenChangeName();

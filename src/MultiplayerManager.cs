@@ -175,6 +175,12 @@ public class MultiplayerManager : MonoBehaviour {
 	[PunRPC]
 	void SendChatMessage(string message){
 		string[] words = message.Split(new char[]{','}, System.StringSplitOptions.RemoveEmptyEntries);
+		int pack, id;
+		// A typed line is not "pack,id": it shows as it was sent.
+		if(words.Length != 2 || !int.TryParse(words[0], out pack) || !int.TryParse(words[1], out id)){
+			AchievementManager.Instance.chatMessage.SetMessage(message);
+			return;
+		}
 
 		AchievementManager.Instance.chatMessage.SetMessage(AchievementManager.Instance.chatHandler.GetMessage(System.Convert.ToInt32(words[0]), System.Convert.ToInt32(words[1])));
 

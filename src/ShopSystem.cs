@@ -48,8 +48,8 @@ public class ShopSystem : MonoBehaviour {
     }
 
     /// <summary>
-    /// This re-shows the renderer and object kept by the ball OpenBuy. In the shown code,
-    /// refreshNeeded is only ever set to true.
+    /// This re-shows the renderer and object kept by the ball OpenBuy, and the theme and trail
+    /// buttons' markers. In the shown code, refreshNeeded is only ever set to true.
     /// </summary>
     private void RefreshPurchases()
     {
@@ -63,6 +63,9 @@ public class ShopSystem : MonoBehaviour {
         }
 
 
+        InitItems(themes, ItemType.THEME);
+        InitItems(trails, ItemType.TRAIL);
+
         refreshNeeded = true;
 
     }
@@ -75,12 +78,12 @@ public class ShopSystem : MonoBehaviour {
     }
 
     /// <summary>
-    /// The index saved under tag is equipped, and with nothing saved, item 0 is. Other items count
-    /// as owned if they were bought, are free, or their level is reached.
+    /// The index the save holds for the type is equipped, and with nothing saved, item 0 is. Other
+    /// items count as owned if they were bought, are free, or their level is reached.
     /// </summary>
-    private void InitItems (themeButton[] list, string tag)
+    private void InitItems (themeButton[] list, ItemType tag)
     {
-        int equiptItem = PlayerPrefs.GetInt(tag, 0);
+        int equiptItem = MultiplayerManager.instance.save.GetCurrent(tag);
 
         for (int i = 0; i < list.Length; i++)
         {        
@@ -88,7 +91,7 @@ public class ShopSystem : MonoBehaviour {
             {
                 list[i].EquipTheme(true);
             }
-            else if (PlayerPrefs.GetInt(list[i].GetSave(), 0) > 0 || list[i].IsFree() || (list[i].GetPurchaseType() == PurchaseCost.XP && AchievementManager.Instance.Level >= list[i].GetLevelCost()))
+            else if (MultiplayerManager.instance.save.GetOwned(list[i].GetNumber(), tag) || list[i].IsFree() || (list[i].GetPurchaseType() == PurchaseCost.XP && AchievementManager.Instance.Level >= list[i].GetLevelCost()))
             {
                 list[i].EquipTheme(false);
             }

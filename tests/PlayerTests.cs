@@ -50,12 +50,16 @@ namespace MiniGolf.Tests
         [Fact]
         public void SwearingNamesAreReplacedAndEmptyOnesGetAGuestName()
         {
-            World.Fresh();
-            Assert.Contains(BannedWords.checkSwearing("Sir SHAGalot"), BannedWords.NiceNames);
-            string guest = BannedWords.checkSwearing("");
-            Assert.StartsWith("Guest", guest);
-            Assert.InRange(int.Parse(guest.Substring(5)), 1000, 4999);
-            Assert.Equal("Ann Putter", BannedWords.checkSwearing("Ann Putter"));
+            World.Menu();
+            BlueBarThing bar = AchievementManager.Instance.BlueBarThing;
+            bar.SetNewName("Captain Bollocks");
+            Assert.Contains(bar.name.text, BannedWords.NiceNames);
+            Assert.Equal(bar.name.text, PhotonNetwork.playerName);
+            Assert.Equal(bar.name.text, Save.GetName());
+            bar.SetNewName("");
+            Assert.StartsWith("Guest", bar.name.text);
+            Assert.InRange(int.Parse(bar.name.text.Substring(5)), 1000, 4999);
+            Assert.Equal(bar.name.text, PhotonNetwork.playerName);
         }
 
         [Fact]
@@ -279,12 +283,22 @@ namespace MiniGolf.Tests
             Assert.Equal(new[] { "Good game!", "Bye!", "Howdy partner!", "Yee-haw!" }, Enumerable.Range(0, 4).Select(i => text(i).text));
             Child<ChatButton>(chat, "ChatButton2").SendButtonMessage();
             Assert.False(chat.gameObject.activeSelf);
-            UILabel typed = Scenes.Label("Typed", chat.gameObject);
-            typed.text = "See you on the green";
-            chat.gameObject.AddComponent<SendChat>().SendMessage(typed);
+            UILabel typed = Child<UILabel>(chat, "ChatInput");
+            typed.text = "Nice putt, mate";
+            chat.GetComponent<SendChat>().SendMessage(typed);
             Host.Step(2);
             Assert.Equal("", ChatBox().text);
             Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error: ") || l.StartsWith("Exception: ") || l.Contains("was not sent"));
+
+            // The other player's client receives both: the pack line and the typed one.
+            PhotonView view = MultiplayerManager.instance.GetComponent<PhotonView>();
+            var sent = PhotonView.SentToOthers.Where(r => r.Key == "SendChatMessage").ToList();
+            Assert.Equal(2, sent.Count);
+            view.RPC(sent[0].Key, PhotonTargets.All, sent[0].Value);
+            Assert.Equal("Howdy partner!", ChatBox().text);
+            view.RPC(sent[1].Key, PhotonTargets.All, sent[1].Value);
+            Assert.Equal("Nice putt, mate", ChatBox().text);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
         }
 
         [Fact]

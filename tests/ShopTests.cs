@@ -1,3 +1,4 @@
+using System.Linq;
 using MiniGolfHost;
 using UnityEngine;
 using Xunit;
@@ -157,6 +158,8 @@ namespace MiniGolf.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("Trail0"));
             Assert.True(preview.activeSelf);
             Assert.Equal("Equipped", Text(trails, "Price"));
+            Assert.True(shop.trails[1].equipped.activeSelf);
+            Assert.True(shop.trails[0].bought.activeSelf);
 
             trails.Previous();
             Assert.Equal("Free", Text(trails, "Price"));
@@ -223,6 +226,13 @@ namespace MiniGolf.Tests
             shop.UnlockTheme(t[1]);
             Assert.Equal(1, Save.GetCurrent(ItemType.THEME));
             Assert.False(shop.buyWindow.activeSelf);
+
+            // Reopened, the shop marks each button as the save holds it.
+            shop.gameObject.SetActive(false);
+            AchievementManager.Instance.ShowShop();
+            Host.Step();
+            Assert.Equal(new[] { "bought", "equipped", "bought", "none", "none" },
+                t.Select(b => b.equipped.activeSelf ? "equipped" : b.bought.activeSelf ? "bought" : "none"));
         }
 
         [Fact]

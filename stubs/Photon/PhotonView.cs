@@ -1,4 +1,5 @@
 // Stand-in for Photon PUN's PhotonView, RPCs and the GetPhotonView extension: RPCs run on this client only.
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffer
 
 public class PhotonView : MonoBehaviour
 {
+    /// <summary>RPCs sent to the other clients, as method name and arguments, which a test may deliver as one of them.</summary>
+    public static readonly List<KeyValuePair<string, object[]>> SentToOthers = new List<KeyValuePair<string, object[]>>();
+
+    static PhotonView() { Host.Reset += SentToOthers.Clear; }
+
     public int ownerId;
     int viewIdField;
 
@@ -35,7 +41,8 @@ public class PhotonView : MonoBehaviour
 
     /// <summary>
     /// Calls the [PunRPC] method on this object's scripts when this client is among the targets.
-    /// No other client is ever in the room, so Others and OthersBuffered reach no one.
+    /// No other client is ever in the room, so Others and OthersBuffered reach no one; they are kept
+    /// in SentToOthers.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
@@ -44,8 +51,12 @@ public class PhotonView : MonoBehaviour
             Debug.LogWarning("RPC \"" + methodName + "\" was not sent: RPCs can only be sent while in a room.");
             return;
         }
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
         if (parameters == null) parameters = new object[0];
+        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered)
+        {
+            SentToOthers.Add(new KeyValuePair<string, object[]>(methodName, parameters));
+            return;
+        }
 
         bool called = false;
         foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
