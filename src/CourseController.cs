@@ -991,23 +991,12 @@ public class CourseController : MonoBehaviour
 		// this.
 		if (MultiplayerManager.instance.players.PlayerCount > 1)
 		{
-			if (!outPlayer.amIAI)
-			{
-				if (outPlayer.playerNumber == PhotonNetwork.player.ID)
-				{
-				    BallAttachmentController.Instance.HideGolfer();
-					outBall.position = _Holes[_HoleIndex]._End.position;
-				}
-			}
-			else
+			if (outPlayer.amIAI || outPlayer.playerNumber == PhotonNetwork.player.ID)
 			{
 			    BallAttachmentController.Instance.HideGolfer();
 				outBall.position = _Holes[_HoleIndex]._End.position;
-			}
-			// The goal credits the player on turn, and the turn has passed by now: the parked
-			// player is put in goal here, and its ball taken off the course as a holed ball is.
-			if (outPlayer.amIAI || outPlayer.playerNumber == PhotonNetwork.player.ID)
-			{
+				// The goal credits the player on turn, and the turn has passed by now: the parked
+				// player is put in goal here, and its ball taken off the course as a holed ball is.
 				outPlayer.IsInGoal = true;
 				outBall.gameObject.SetActive(false);
 				MultiplayerManager.instance.TriggerRPC("InGoal", PhotonTargets.All, outPlayer.playerNumber);
