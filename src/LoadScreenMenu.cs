@@ -23,13 +23,13 @@ public class LoadScreenMenu : MonoBehaviour {
 
 		timeLeft += Time.deltaTime;
 
-		// After 6 s with no opponent, the match starts against an AI opponent.
-		if (timeLeft > 6f && PhotonNetwork.room.playerCount <= 1)
+		// After 6 s with no opponent in the room, the match starts against an AI opponent.
+		if (timeLeft > 6f && PhotonNetwork.inRoom && PhotonNetwork.room.playerCount <= 1)
 		{
 			MultiplayerManager.instance.aiInGame = true;
 			BannedWords.LoadWords();
 			// The same index picks both name and avatar, so they stay paired.
-			int num = UnityEngine.Random.Range(0, BannedWords.aiNames.Length - 1);
+			int num = UnityEngine.Random.Range(0, BannedWords.aiNames.Length);
 			MultiplayerManager.instance.aiName = BannedWords.aiNames[num];
 			MultiplayerManager.instance.aiTrail = UnityEngine.Random.Range(0, 12);
 			MultiplayerManager.instance.aiBall = UnityEngine.Random.Range(0, 19);

@@ -48,7 +48,9 @@ public class MainMenuScreen : MonoBehaviour
 		else
 		{
 			MultiplayerManager.instance.getLoading();
-			StartMatch();
+			// In the lobby, a room is looked for first; joining it starts the match.
+			if (!PhotonNetwork.inRoom) JoinRandomRoom();
+			else StartMatch();
 		}
 	}
 
@@ -172,7 +174,9 @@ public class MainMenuScreen : MonoBehaviour
 		else
 		{
 			MultiplayerManager.instance.getLoading();
-			StartMatch();
+			// In the lobby, a room of one is made first; joining it starts the match.
+			if (!PhotonNetwork.inRoom) MultiplayerManager.instance.CreateRandomRoom();
+			else StartMatch();
 		}
 	}
 

@@ -161,9 +161,10 @@ namespace MiniGolf.Tests
         }
 
         [Fact]
-        public void PracticeGameAndStartGameNeedARoomJoined()
+        public void PracticeGameAndStartGameFindARoomFromTheLobby()
         {
-            // Pressed while the menu still connects: it connects and shows the load screen, but makes no room.
+            // Pressed while the menu still connects: it connects and shows the load screen, but makes no
+            // room, and the load screen waits out its six seconds without one.
             World.Fresh();
             Application.LoadLevel(0);
             World.Until(() => World.Screen() != null);
@@ -172,14 +173,21 @@ namespace MiniGolf.Tests
             screen.PracticeGame();
             Assert.True(screen.loadScreen.activeSelf);
             World.Until(() => screen.conenctingText.text == "Connected");
-            Host.Run(2f);
+            Host.Run(7f);
             Assert.False(PhotonNetwork.inRoom);
             Assert.Equal("Menu", Host.LoadedScene);
             Assert.True(screen.loadScreen.activeSelf);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
 
-            // In a room of one: StartGame waits for a second player, PracticeGame starts at once.
+            // PracticeGame in the lobby makes a room of one and starts.
+            World.Menu().PracticeGame();
+            World.Until(Started);
+            Assert.Single(MultiplayerManager.instance.players.players);
+
+            // StartGame in the lobby makes a room; in a room of one, StartGame waits for a second
+            // player and PracticeGame starts at once.
             screen = World.Menu();
-            screen.StartNewMp();
+            screen.StartGame();
             World.Until(() => PhotonNetwork.inRoom);
             screen.StartGame();
             Host.Step(5);
