@@ -113,7 +113,7 @@ public class CourseController : MonoBehaviour
 
 	public void ResetController()
 	{
-		Instance = new CourseController();
+		Instance = null;
 	}
 
 	public void QuitGame()
@@ -144,6 +144,16 @@ public class CourseController : MonoBehaviour
 		AdmobAdAgent.OnDismissScreenInterstitial += new AdmobAdAgent.OnDismissScreenInterstitial_Delegate(dismissAd);
 		AdmobAdAgent.OnFailedToReceiveAdInterstitial += new  AdmobAdAgent.OnFailedToReceiveAdInterstitial_Delegate(adFailed);
 		AdmobAdAgent.OnReceiveAdInterstitial += new AdmobAdAgent.OnReceiveAdInterstitial_Delegate(adLoaded);
+	}
+
+	// The ad events are static: the course that added its handlers takes them off when it unloads.
+	private void OnDestroy()
+	{
+		AdmobAdAgent.OnAdShown -= adShown;
+		AdmobAdAgent.OnPresentScreenInterstitial -= adShown;
+		AdmobAdAgent.OnDismissScreenInterstitial -= dismissAd;
+		AdmobAdAgent.OnFailedToReceiveAdInterstitial -= adFailed;
+		AdmobAdAgent.OnReceiveAdInterstitial -= adLoaded;
 	}
 
 	private void adLoaded()
@@ -773,7 +783,7 @@ public class CourseController : MonoBehaviour
 			{
 				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Drawing"));
 			}
-			else if (opponentScore >= myScore)
+			else if (opponentScore > myScore)
 			{
 				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Winning"));
 			}
@@ -1019,7 +1029,7 @@ public class CourseController : MonoBehaviour
 			}
 			else
 			{
-				holeInOne.SetActive(true);
+				inHole.SetActive(true);
 			}
 
 		    BallAttachmentController.Instance.HideGolfer();
@@ -1244,7 +1254,8 @@ public class CourseController : MonoBehaviour
                 if (p.myColour == p.colours[i])
                 {
                     frames[i].gameObject.SetActive(true);
-                    if (p.winner)
+                    // A frame already filled counted this win the first time.
+                    if (p.winner && !frames[i].detailsSet)
                     {
                         p.IncrementMatchesWon();
                     }

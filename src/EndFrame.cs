@@ -111,9 +111,9 @@ public class EndFrame : MonoBehaviour
 		}
 		
 		// Player ID 92 is treated as the AI: its avatar and name come from MultiplayerManager.
-		// Otherwise points, including any 5-point bonus, become earnedCoins.
+		// On the local player's own frame, points, including any 5-point bonus, become earnedCoins.
 		if (playerID != 92) {
-			MultiplayerManager.instance._localPlayer.earnedCoins = points;
+			if (playerID == MultiplayerManager.instance._localPlayer.playerNumber) MultiplayerManager.instance._localPlayer.earnedCoins = points;
 			af.SelectYourImage(avatarID, string.Empty);
 		}else{
 			af.SelectYourImage(MultiplayerManager.instance.aiAvatar, MultiplayerManager.instance.aiName);

@@ -225,7 +225,7 @@ public class MultiplayerManager : MonoBehaviour {
 				whichColour++;	
 			}
 			else{
-				obj.GetComponent<Player>().level = (int)_localPlayer.GetComponent<PhotonView>().owner.customProperties["l"] + Random.Range(0,3);
+				obj.GetComponent<Player>().level = (int)PhotonNetwork.player.customProperties["l"] + Random.Range(0,3);
 				opposingPlayerLevel = obj.GetComponent<Player>().level;
 			}
 
@@ -443,15 +443,15 @@ public class MultiplayerManager : MonoBehaviour {
 
 		CourseController.Instance.ResetRoundTimer();
 		
-		players.TurnOrder = XplayerID;
-		if(XplayerID > players.players.Count){
+		if(players == null) {players = GameObject.Find("PlayerList").GetComponent<PlayerList>();}
+		if(XplayerID >= players.players.Count){
 			XplayerID = 0;
 		}
+		players.TurnOrder = XplayerID;
 
 		if(_localPlayer == null){
 			GrabNewPlayer();
 		}
-		if(players == null) {players = GameObject.Find("PlayerList").GetComponent<PlayerList>();}
 
 		if(instance.players.GetCurrentPlayer() == null){
 			CourseController.Instance.NullPlayers();
@@ -510,7 +510,7 @@ public class MultiplayerManager : MonoBehaviour {
 	}
 	
 	IEnumerator ShotFired(){
-		yield return new WaitForSeconds(Random.Range(1,2));
+		yield return new WaitForSeconds(Random.Range(1f,2f));
 		if(Random.Range(0,10) > 5)instance.TriggerRPC("SendChatMessage", PhotonTargets.All, BannedWords.GetRandomBallFired());
 	}
 
@@ -525,7 +525,7 @@ public class MultiplayerManager : MonoBehaviour {
 
 	IEnumerator TriggerAIShot(){
 
-		if(!PhotonNetwork.inRoom)StopCoroutine("TriggerAIShot");
+		if(!PhotonNetwork.inRoom)yield break;
 
 
 		StartCoroutine("ShotFired");
@@ -541,7 +541,7 @@ public class MultiplayerManager : MonoBehaviour {
 		
 		yield return new WaitForSeconds(3);
 
-		if(!PhotonNetwork.inRoom)StopCoroutine("TriggerAIShot");
+		if(!PhotonNetwork.inRoom)yield break;
 	
 		
 		if(CourseController.Instance.turnAI < CourseController.Instance.recordedData.shots.Length && Constants2.currentLevel != 8) {
@@ -552,7 +552,7 @@ public class MultiplayerManager : MonoBehaviour {
 			BallAttachmentController.Instance.AlignToHole(CourseController.Instance._Holes[CourseController.Instance._HoleIndex]._End);
 		}
 
-		if(!PhotonNetwork.inRoom)StopCoroutine("TriggerAIShot");
+		if(!PhotonNetwork.inRoom)yield break;
 		
 		shotstaken++;
 		

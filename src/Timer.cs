@@ -67,6 +67,7 @@ public class Timer : MonoBehaviour
             if (_timer > _betweenRoundsTime)
             {
                 _timerText.text = _waitingForPlayer;
+                _doCountdown = false;
                 levelLoader.NextLevel();
             }
         }

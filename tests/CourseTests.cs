@@ -160,6 +160,17 @@ namespace MiniGolf.Tests
             Assert.Equal(tee, cc.localPlayer.myBall.transform.position);
         }
 
+        [Fact]
+        public void ATurnIndexPastTheLastPlayerGoesToTheFirst()
+        {
+            CourseController cc = World.Course(true);
+            // Another client's list may hold one player more than this one.
+            MultiplayerManager.instance.GetComponent<PhotonView>().RPC("YourTurnNow", PhotonTargets.All, 2);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
+            Assert.Same(cc.localPlayer, MultiplayerManager.instance.players.GetCurrentPlayer());
+            Assert.True(cc._GamePanel.activeSelf);
+        }
+
         // ---- J7 turn timer ----
 
         [Fact]
@@ -229,6 +240,30 @@ namespace MiniGolf.Tests
             Assert.True(cc.inHole.activeSelf);
             Assert.False(cc.holeInOne.activeSelf);
             Assert.Equal(2, cc.localPlayer.currentPar);
+        }
+
+        [Fact]
+        public void TheOpponentsBallInTheHoleShowsInHoleAndTheGopherWeighsTheStrokes()
+        {
+            CourseController cc = World.Course(true);
+            cc.localPlayer.currentPar = 2;
+            MultiplayerManager.instance.GetComponent<PhotonView>().RPC("ShowMessage", PhotonTargets.All, 1);
+            Assert.True(cc.inHole.activeSelf);
+            Assert.False(cc.holeInOne.activeSelf);
+
+            // The opponent finished in 3: level with it, holing out still adds a stroke.
+            cc.localAI.currentPar = 3;
+            MultiplayerManager.instance.players.completedPlayers.Add(cc.localAI);
+            string[] said = new string[3];
+            for (int i = 0; i < 3; i++)
+            {
+                cc.localPlayer.currentPar = 3 - i;
+                cc.ShowGopher();
+                said[i] = cc.gopher.text.text;
+            }
+            Assert.Contains(said[0], Phrases("Losing"));
+            Assert.Contains(said[1], Phrases("Drawing"));
+            Assert.Contains(said[2], Phrases("Winning"));
         }
 
         // ---- J10 out of shots ----

@@ -67,6 +67,22 @@ namespace MiniGolf.Tests
             Assert.Equal(3, me.earnedCoins);
             Assert.Equal(1, Progress("hole_in_one_10"));
             Assert.Equal(0, Progress("under_par_10"));
+
+            // A human opponent's frame (ID 7) leaves the local player's coins as they were.
+            theirs.detailsSet = false;
+            theirs.SetDetails(false, "Rival", 7, 1, 2, 0, 0, 1);
+            Assert.Equal(3, me.earnedCoins);
+        }
+
+        [Fact]
+        public void EndScreenCountsAWinOnceWithThePlayersStillInTheList()
+        {
+            CourseController c = World.Course(true);
+            c.localAI.currentPar = 4;
+            MultiplayerManager.instance.GetComponent<PhotonView>().RPC("GameEnd", PhotonTargets.All);
+            Assert.Equal(4, MultiplayerManager.instance.players.completedPlayers.Count);
+            Assert.Equal(1, c.localPlayer.GetMatchesWon());
+            Assert.Equal(0, c.localAI.GetMatchesWon());
         }
 
         [Fact]
