@@ -25,9 +25,9 @@ public class MovingWallController : MonoBehaviour
             // direction flips on a tolerance.
             _Transform.localPosition = Vector3.Lerp(_Transform.localPosition, _EndPosition, _Speed);
 
-            // The tolerance scales with distance from the local origin. At (10,0,0) it flips
-            // within 1 unit.
-            if ((_Transform.localPosition - _EndPosition).sqrMagnitude <= (_Transform.localPosition * 0.1f).sqrMagnitude)
+            // The tolerance is a tenth of the distance between the two ends. From (0,0,0) to
+            // (10,0,0) it flips within 1 unit.
+            if ((_Transform.localPosition - _EndPosition).sqrMagnitude <= ((_EndPosition - _StartPosition) * 0.1f).sqrMagnitude)
             {
                 _Direction = !_Direction;
             }
@@ -36,7 +36,7 @@ public class MovingWallController : MonoBehaviour
         {
             _Transform.localPosition = Vector3.Lerp(_Transform.localPosition, _StartPosition, _Speed);
 
-            if ((_Transform.localPosition - _StartPosition).sqrMagnitude <= (_Transform.localPosition * 0.1f).sqrMagnitude)
+            if ((_Transform.localPosition - _StartPosition).sqrMagnitude <= ((_EndPosition - _StartPosition) * 0.1f).sqrMagnitude)
             {
                 _Direction = !_Direction;
             }

@@ -134,7 +134,7 @@ public class RotatePlanet : MonoBehaviour {
 		List<Vector2> levelNames = new List<Vector2>();
 		for(int i = 0; i < levelThemes.Length; i++)
 		{
-			for(int j = 0; j < levelThemes[i].unlocked-1; j++)
+			for(int j = 0; j < levelThemes[i].unlocked; j++)
 			{
 				if(levelThemes[i].released)
 				{

@@ -48,6 +48,12 @@ namespace MiniGolf.Tests
             Assert.InRange(wall.transform.position.x, 18.1f, 20f);
             World.Until(() => !wall._Direction);
             Assert.InRange(wall.transform.position.x, 10f, 11.2f);
+            // From the origin: it turns within a tenth of its run of either end.
+            var gate = Add<MovingWallController>("Gate");
+            gate._EndPosition = new Vector3(10f, 0f, 0f); gate._Speed = 0.1f;
+            World.Until(() => gate._Direction, 1f);
+            World.Until(() => !gate._Direction, 1f);
+            Assert.InRange(gate.transform.position.x, 0f, 1f);
             for (int i = 0; i < 10; i++, Host.Step(4))
                 Assert.Equal(40 * (Host.Frame / 4 % 9), (int)Math.Round(T("Spinner").eulerAngles.z) % 360);
             Near(Time.time * 90f, T("Mill").eulerAngles.y);

@@ -139,12 +139,18 @@ namespace MiniGolf.Tests
             number.StartTournament();
             Host.Step(2);
             var queue = RotatePlanet.TournamentQueue;
-            Assert.Equal(4, queue.Select(h => h.levelNumber).Distinct().Count());
-            var pars = RotatePlanet.levelThemes[0].pars;
-            Assert.Equal(queue.Sum(h => pars[h.levelNumber]), RotatePlanet.TournamentPar);
-            Assert.Equal(pars[queue[0].levelNumber], Constants2.par);
-            Assert.True(Logged("Level 'WW_" + queue[0].levelNumber + "'"));
+            Assert.Equal(4, queue.Select(h => h.planet + "/" + h.levelNumber).Distinct().Count());
+            Func<LevelIcon, int> par = h => RotatePlanet.levelThemes[(int)h.planet].pars[h.levelNumber];
+            Assert.Equal(queue.Sum(par), RotatePlanet.TournamentPar);
+            Assert.Equal(par(queue[0]), Constants2.par);
+            ThemeDetails first = RotatePlanet.levelThemes[(int)queue[0].planet];
+            Assert.True(Logged("Level '" + first.saveTag + "_" + (first.prefab ? "X" : queue[0].levelNumber.ToString()) + "'"));
             Assert.Equal("4 Total hits: 0 Total par: " + RotatePlanet.TournamentPar + " Total levels: 4", Texts(tournament));
+
+            // All ten: each world's unlocked holes, the last one included, once each.
+            RotatePlanet.generateRandomCourse(10);
+            var all = RotatePlanet.TournamentQueue.Select(h => (int)h.planet + "/" + h.levelNumber).OrderBy(h => h);
+            Assert.Equal(new[] { "0/0", "0/1", "0/2", "0/3", "0/4", "1/0", "2/0", "3/0", "4/0", "5/0" }, all);
         }
 
         [Fact]
