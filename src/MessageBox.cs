@@ -28,7 +28,7 @@ public class MessageBox : MonoBehaviour
 		Debug.Log("<b>Starting core routine display message</B>");
 		// Text alpha rises by 0.1 per frame while the background rises by only 0.01, keeping the
 		// backdrop much fainter.
-		while (this.messageText.alpha < 10f)
+		while (this.messageText.alpha < 1f)
 		{
 			this.messageText.alpha += 0.1f;
 			this.background.alpha += 0.01f;

@@ -324,7 +324,9 @@ namespace MiniGolf.Tests
             MultiplayerManager.instance.TriggerRPC("SendChatMessage", PhotonTargets.All, "2,0");
             Assert.Equal("Howdy partner!", ChatBox().text);
             Assert.True(ChatBox().enabled);
-            Host.Run(6f);
+            Host.Run(0.5f);
+            Assert.InRange(ChatBox().alpha, 0.99f, 1.01f);
+            Host.Run(1.5f);
             Assert.False(ChatBox().enabled);
         }
     }
