@@ -9,7 +9,7 @@ using GooglePlayGames.BasicApi.SavedGame;
 /// <summary>
 /// Serialized with BinaryFormatter, which stores every instance field, including private ones
 /// without [SerializeField] such as _loadedName and _SaveState. Properties like _money are not
-/// stored.
+/// stored, so SaveDataToByteArray copies the coin balance into _savedMoney.
 /// </summary>
 [Serializable]
 public class Savegame
@@ -25,6 +25,9 @@ public class Savegame
             return Unibiller.GetCurrencyBalance("Coins");
         }
     }
+
+    // Null in data written before the balance was stored, which then leaves the balance as it is.
+    [SerializeField] private decimal? _savedMoney;
 
     [SerializeField] private int _CurrentBall;
     [SerializeField] private int _CurrentTheme;
@@ -158,13 +161,13 @@ public class Savegame
                     _adsDisabled = tempSaveData._adsDisabled;
                     Debug.Log("[CLOUD SAVE] ads disabled loaded as: " + _adsDisabled);
 
-                    if (_money < tempSaveData._money)
+                    if (_money < tempSaveData._savedMoney)
                     {
-                        IncrementMoney(Convert.ToInt32(tempSaveData._money - _money));
+                        IncrementMoney(Convert.ToInt32(tempSaveData._savedMoney - _money));
                     }
-                    else if (_money > tempSaveData._money)
+                    else if (_money > tempSaveData._savedMoney)
                     {
-                        DecrementMoney(Convert.ToInt32(_money - tempSaveData._money));
+                        DecrementMoney(Convert.ToInt32(_money - tempSaveData._savedMoney));
                     }
 
                     Debug.Log("[CLOUD SAVE] money loaded as: " + _money);
@@ -278,6 +281,7 @@ public class Savegame
     public byte[] SaveDataToByteArray(Savegame saveData)
     {
         BinaryFormatter bf = new BinaryFormatter();
+        saveData._savedMoney = saveData._money;
         using (MemoryStream ms = new MemoryStream())
         {
             bf.Serialize(ms, saveData);

@@ -128,7 +128,11 @@ namespace MiniGolf.Tests
             cloud.SetCurrent(ItemType.BALL, 9);
             cloud.SetOwned(9, ItemType.BALL);
             cloud.SetAdvert(true);
-            Save.OnSavedGameDataRead(SavedGameRequestStatus.Success, cloud.SaveDataToByteArray(cloud));
+            Save.IncrementMoney(300);
+            byte[] blob = cloud.SaveDataToByteArray(cloud);
+            Save.DecrementMoney(200);
+            Save.OnSavedGameDataRead(SavedGameRequestStatus.Success, blob);
+            Assert.Equal(300m, Unibiller.GetCurrencyBalance("Coins"));
             Assert.Equal(260, Save.GetXP());
             Assert.Equal(4, Save.GetAvatar());
             Assert.Equal(9, Save.GetCurrent(ItemType.BALL));
