@@ -141,7 +141,6 @@ public class Savegame
                         Debug.Log("[CLOUD SAVE] playername loaded as: " + _playerName);
                     }
 
-                    // From here on GetName returns the platform user name instead of _playerName.
                     _loadedName = true;
 
                     Debug.Log("[CLOUD SAVE] loaded name: " + _loadedName);
@@ -523,13 +522,13 @@ public class Savegame
     }
 
     /// <summary>
-    /// Once a cloud load has run, the platform user name wins over anything set with SetName.
+    /// The name last set with SetName or loaded from the cloud.
     /// </summary>
     public string GetName()
     {
         if (_loadedName)
         {
-            return Social.localUser.userName;
+            return _playerName;
         }
         else
         {

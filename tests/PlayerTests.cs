@@ -141,7 +141,9 @@ namespace MiniGolf.Tests
             Assert.Equal("Cloud Ann", PlayerPrefs.GetString("playerName"));
             Assert.Equal(260, PlayerPrefs.GetInt("xp"));
             Assert.Equal("3", AchievementManager.Instance.BlueBarThing.level.text);
-            Assert.Equal("Ann Putter", AchievementManager.Instance.BlueBarThing.name.text);
+            Assert.Equal("Cloud Ann", AchievementManager.Instance.BlueBarThing.name.text);
+            AchievementManager.Instance.BlueBarThing.SetNewName("Bob Birdie");
+            Assert.Equal("Bob Birdie", AchievementManager.Instance.BlueBarThing.name.text);
         }
 
         [Fact]
@@ -164,10 +166,10 @@ namespace MiniGolf.Tests
         [Fact]
         public void SigningInToGooglePlayNamesThePlayerAndLoadsTheCloudSave()
         {
-            World.Fresh();
+            World.Menu();
             Social.SignIn("Ann Putter", null);
-            Application.LoadLevel(0);
-            World.Until(() => Host.Log.Contains("[CLOUD SAVE] loaded name: True"));
+            World.Screen().GoogleSignIn();
+            World.Until(() => Host.Log.Contains("Warning: Serialization of zero sized array!"));
             Assert.True(Trophy("google_1").earned);
             Assert.Equal("Ann Putter", AchievementManager.Instance.BlueBarThing.name.text);
             Assert.Equal("Ann Putter", PhotonNetwork.playerName);
@@ -182,6 +184,7 @@ namespace MiniGolf.Tests
             World.Screen().GoogleSignIn();
             World.Until(() => Save.GetXP() == 300);
             Assert.Equal("3", AchievementManager.Instance.BlueBarThing.level.text);
+            Assert.Equal("Ann Putter", AchievementManager.Instance.BlueBarThing.name.text);
         }
 
         [Fact]
