@@ -53,7 +53,7 @@ public class SetResults : MonoBehaviour
 
         // Each pass adds one XP and moves the bar by 1/nextLevelXP, from the progress already
         // held in the current level.
-        while (_CurrentXP <= _newXP)
+        while (_CurrentXP < _newXP)
         {
             _CurrentXP++;
             xpBar.fillAmount = (float)newLevelXP / (float)nextLevelXP;
