@@ -50,6 +50,20 @@ public class BlueBarThing : MonoBehaviour
         sponsorPayPlugin.OnDeltaOfCoinsRequestFailed += OnSPDeltaOfCoinsRequestFailed;
         sponsorPayPlugin.RequestBrandEngageOffers("Coins", true);
     }
+
+    /// <summary>
+    /// The plugin instance outlives this bar, so the handlers Start attached are taken off again.
+    /// </summary>
+    void OnDestroy()
+    {
+        SponsorPay.SponsorPayPlugin plugin = SponsorPayPluginMonoBehaviour.PluginInstance;
+        plugin.OnNativeExceptionReceived -= OnNativeExceptionReceivedFromSDK;
+        plugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+        plugin.OnBrandEngageRequestErrorReceived -= OnSPBrandEngageErrorReceived;
+        plugin.OnBrandEngageResultReceived -= OnMBEResultReceived;
+        plugin.OnSuccessfulCurrencyRequestReceived -= OnSuccessfulCurrencyRequestReceived;
+        plugin.OnDeltaOfCoinsRequestFailed -= OnSPDeltaOfCoinsRequestFailed;
+    }
     public void OnNativeExceptionReceivedFromSDK(string message)
     {
         adReady = false;

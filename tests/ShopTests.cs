@@ -323,6 +323,11 @@ namespace MiniGolf.Tests
             Host.Step(5);
             Assert.Equal(0m, Coins);
             Assert.False(reward.gameObject.activeSelf);
+            // A bar that was built again and destroyed takes no part in the reward.
+            GameObject copy = (GameObject)Object.Instantiate(bar.gameObject);
+            Host.Step();
+            Object.Destroy(copy);
+            Host.Step();
             SponsorPayPluginMonoBehaviour.PluginInstance.DeliverCurrency(250);
             Assert.Equal(250m, Coins);
             Assert.Equal("250", bar.coins.text);
