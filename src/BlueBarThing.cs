@@ -151,8 +151,8 @@ public class BlueBarThing : MonoBehaviour
             level.text = AchievementManager.Instance.Level.ToString();
 
         }
-        // A new table is assigned each call, holding only the keys "a" and "l".
-        PhotonNetwork.player.customProperties = customPlayerProperties; // Assign the custom properties to the user
+        // The keys "a" and "l" are set through Photon, so the other players receive them too.
+        PhotonNetwork.player.SetCustomProperties(customPlayerProperties); // Assign the custom properties to the user
     }
 
     /// <summary>

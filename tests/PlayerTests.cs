@@ -37,7 +37,9 @@ namespace MiniGolf.Tests
             AchievementManager.Instance.AwardXP(260);
             Save.IncrementMoney(120);
             BlueBarThing bar = AchievementManager.Instance.BlueBarThing;
+            PhotonNetwork.player.SetScore(4);
             bar.SetNewName("Ann Putter");
+            Assert.Equal(4, PhotonNetwork.player.customProperties["score"]);
             Assert.Equal("Ann Putter", bar.name.text);
             Assert.Equal("120", bar.coins.text);
             Assert.Equal("3", bar.level.text);

@@ -35,6 +35,17 @@ public class PhotonPlayer
         if (customProperties == null) customProperties = new Hashtable();
         customProperties["score"] = newScore;
     }
+
+    /// <summary>Merges the given properties into the player's, as the server does; a null value removes its key.</summary>
+    public void SetCustomProperties(Hashtable propertiesToSet)
+    {
+        if (propertiesToSet == null) return;
+        foreach (KeyValuePair<object, object> pair in propertiesToSet)
+        {
+            if (pair.Value == null) customProperties.Remove(pair.Key);
+            else customProperties[pair.Key] = pair.Value;
+        }
+    }
 }
 
 public class Room
