@@ -88,7 +88,10 @@ public class BlueBarThing : MonoBehaviour
     public void EarnCoins()
     {
         Debug.Log("Playing Sponsor Video");
-        sponsorPayPlugin.StartBrandEngage();
+        if (adReady)
+        {
+            sponsorPayPlugin.StartBrandEngage();
+        }
     }
 
     public void OnMBEResultReceived(string message)
