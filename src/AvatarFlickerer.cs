@@ -95,7 +95,7 @@ public class AvatarFlickerer : MonoBehaviour {
 		if(audio)
 			SoundManager.PlayOnce(audio,"Rotate");
 
-		if(incrementer > blurs.Length)
+		if(incrementer >= blurs.Length)
 		{
 			incrementer = 0;
 		}
