@@ -39,12 +39,7 @@ public class PhotonPlayer
     /// <summary>Merges the given properties into the player's, as the server does; a null value removes its key.</summary>
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
-        if (propertiesToSet == null) return;
-        foreach (KeyValuePair<object, object> pair in propertiesToSet)
-        {
-            if (pair.Value == null) customProperties.Remove(pair.Key);
-            else customProperties[pair.Key] = pair.Value;
-        }
+        Room.Merge(customProperties, propertiesToSet);
     }
 }
 
@@ -73,11 +68,16 @@ public class Room
     /// <summary>Merges the given properties into the room's; a null value removes its key.</summary>
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
+        Merge(customProperties, propertiesToSet);
+    }
+
+    internal static void Merge(Hashtable properties, Hashtable propertiesToSet)
+    {
         if (propertiesToSet == null) return;
         foreach (KeyValuePair<object, object> pair in propertiesToSet)
         {
-            if (pair.Value == null) customProperties.Remove(pair.Key);
-            else customProperties[pair.Key] = pair.Value;
+            if (pair.Value == null) properties.Remove(pair.Key);
+            else properties[pair.Key] = pair.Value;
         }
     }
 }
