@@ -794,17 +794,18 @@ public class CourseController : MonoBehaviour
 		}
 		else if (amInGoal && !thereIsAWinner)
 		{
-			if (myScore == opponentScore - 1)
+			// The opponent is still playing, so its holing out adds a stroke to its count.
+			if (myScore == opponentScore + 1)
 			{
 				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Drawing"));
 			}
 			else if (opponentScore >= myScore)
 			{
-				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Losing"));
+				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Winning"));
 			}
 			else
 			{
-				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Winning"));
+				Instance.gopher.ChangeText(PhraeManager.GetRandomPhrase("Losing"));
 			}
 		}
 		else

@@ -264,6 +264,20 @@ namespace MiniGolf.Tests
             Assert.Contains(said[0], Phrases("Losing"));
             Assert.Contains(said[1], Phrases("Drawing"));
             Assert.Contains(said[2], Phrases("Winning"));
+
+            // This player holed out in 3 and the opponent is still playing: its last stroke is to come.
+            MultiplayerManager.instance.players.completedPlayers.Remove(cc.localAI);
+            cc.localPlayer.IsInGoal = true;
+            cc.localPlayer.currentPar = 3;
+            for (int i = 0; i < 3; i++)
+            {
+                cc.localAI.currentPar = 1 + i;
+                cc.ShowGopher();
+                said[i] = cc.gopher.text.text;
+            }
+            Assert.Contains(said[0], Phrases("Losing"));
+            Assert.Contains(said[1], Phrases("Drawing"));
+            Assert.Contains(said[2], Phrases("Winning"));
         }
 
         // ---- J10 out of shots ----
