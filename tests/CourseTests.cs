@@ -46,7 +46,7 @@ namespace MiniGolf.Tests
 
         static bool OpponentsTurn() { return MultiplayerManager.instance.players.GetCurrentPlayer().amIAI; }
 
-        // ---- J5 hole intro ----
+        // ---- hole intro ----
 
         [Fact]
         public void OverviewCirclesTheCourseThenTheFirstTurnStarts()
@@ -90,7 +90,7 @@ namespace MiniGolf.Tests
             Assert.Equal(CourseController.Instance.localPlayer.myBall.transform.position, BallAttachmentController.Instance._Transform.position);
         }
 
-        // ---- J6 aim and shoot ----
+        // ---- aim and shoot ----
 
         [Fact]
         public void AimShootAndHandTheTurnOver()
@@ -171,7 +171,7 @@ namespace MiniGolf.Tests
             Assert.True(cc._GamePanel.activeSelf);
         }
 
-        // ---- J7 turn timer ----
+        // ---- turn timer ----
 
         [Fact]
         public void TurnTimerChargesOneStrokeOnceAndSendsTheHurryUp()
@@ -194,7 +194,7 @@ namespace MiniGolf.Tests
             Assert.Equal(1, cc.localPlayer.currentPar);
         }
 
-        // ---- J8 out of bounds ----
+        // ---- out of bounds ----
 
         [Fact]
         public void BallLeavingTheCourseGoesBackWithBannerAndGopherLine()
@@ -215,7 +215,7 @@ namespace MiniGolf.Tests
             Assert.False(cc.oob.activeSelf);
         }
 
-        // ---- J9 in the goal ----
+        // ---- in the goal ----
 
         [Fact]
         public void HoleInOneMarksThePlayerAndEndsTheHole()
@@ -280,7 +280,7 @@ namespace MiniGolf.Tests
             Assert.Contains(said[2], Phrases("Winning"));
         }
 
-        // ---- J10 out of shots ----
+        // ---- out of shots ----
 
         [Fact]
         public void TenthStrokeAddsThePenaltyShowsTheBannerAndParksThatBall()
@@ -328,7 +328,7 @@ namespace MiniGolf.Tests
             Assert.True(cc.localPlayer.IsInGoal);
         }
 
-        // ---- J11 the computer opponent's turns ----
+        // ---- the computer opponent's turns ----
 
         [Fact]
         public void OpponentReplaysItsRecordingThenAimsAtTheHoleAndChats()
