@@ -78,7 +78,7 @@ public class BannedWords : MonoBehaviour
     {
         LoadWords();
         // Produces Guest1000 to Guest4999; 5000 is never returned.
-        return (string)("Guest" + Random.Range(1000, 5000));
+        return "Guest" + Random.Range(1000, 5000);
     }
 
     public static string checkSwearing(string name)

@@ -409,7 +409,7 @@ public class CourseController : MonoBehaviour
 
     IEnumerator StartChat()
     {
-        yield return new WaitForSeconds((float) UnityEngine.Random.Range(2, 5));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(2, 5));
         if(UnityEngine.Random.Range(0, 10) > 3)
         {
             MultiplayerManager.instance.TriggerRPC("SendChatMessage", PhotonTargets.All, BannedWords.GetGreeting());

@@ -20,8 +20,8 @@ public class MessageBox : MonoBehaviour
 		this.background.alpha = 0f;
 		this.messageText.alpha = 0f;
 		// Both alphas are zeroed first, so every message starts its fade from nothing.
-		base.StopCoroutine("DisplayMessage");
-		base.StartCoroutine("DisplayMessage");
+		StopCoroutine("DisplayMessage");
+		StartCoroutine("DisplayMessage");
 	}
 
 	private IEnumerator DisplayMessage()

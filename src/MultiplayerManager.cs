@@ -482,8 +482,8 @@ public class MultiplayerManager : MonoBehaviour {
 					}
 				}
 
-				((Component)BallAttachmentController.Instance).GetComponent<PhotonView>().TransferOwnership(PhotonNetwork.player);
-				if(players.GetCurrentPlayer().amIAI && Extensions.GetPhotonView(((Component)BallAttachmentController.Instance._BallTransform).gameObject).viewID != _localPlayer.playerNumber){
+				BallAttachmentController.Instance.GetComponent<PhotonView>().TransferOwnership(PhotonNetwork.player);
+				if(players.GetCurrentPlayer().amIAI && BallAttachmentController.Instance._BallTransform.gameObject.GetPhotonView().viewID != _localPlayer.playerNumber){
 
 					if(CourseController.Instance.localAI.currentPar >= _localPlayer.currentPar){
 						TriggerRPC("ShowOutOfShots",PhotonTargets.All);
@@ -530,7 +530,7 @@ public class MultiplayerManager : MonoBehaviour {
 
 		StartCoroutine("ShotFired");
 		
-		if(CourseController.Instance.localAI.myBall !=((GameObject)BallAttachmentController.Instance._BallTransform.gameObject)){
+		if(CourseController.Instance.localAI.myBall != BallAttachmentController.Instance._BallTransform.gameObject){
 			BallAttachmentController.Instance._BallTransform = CourseController.Instance.localAI.myBall.transform;
 			BallAttachmentController.Instance._BallRigidBody = CourseController.Instance.localAI.myBall.rigidbody;
 		}

@@ -56,7 +56,7 @@ public class SetResults : MonoBehaviour
         while (_CurrentXP < _newXP)
         {
             _CurrentXP++;
-            xpBar.fillAmount = (float)newLevelXP / (float)nextLevelXP;
+            xpBar.fillAmount = newLevelXP / nextLevelXP;
             newLevelXP++;
 
             SoundManager.PlayOnce(audio, "Beep");

@@ -253,7 +253,7 @@ public class ThemeShop : MonoBehaviour
         }
         else
         {
-            shop.OpenBuy(_ballData[_itemIterator], (MeshRenderer)null, ballTrail);
+            shop.OpenBuy(_ballData[_itemIterator], null, ballTrail);
             if (ballTrail)
                 ballTrail.SetActive(false);
 
