@@ -458,9 +458,9 @@ public class CourseController : MonoBehaviour
 
             // The AI is created as a scene object, so the room owns it rather than this client.
             // Its ID is the local ID + 1, which the InGoal RPC for the AI relies on.
-            GameObject existingPlayer2 = PhotonNetwork.InstantiateSceneObject("PlayerData", Vector3.zero, Quaternion.identity,
+            GameObject aiPlayerData = PhotonNetwork.InstantiateSceneObject("PlayerData", Vector3.zero, Quaternion.identity,
 	            0, null);
-	        localAI = existingPlayer2.GetComponent<Player>();
+	        localAI = aiPlayerData.GetComponent<Player>();
 	        localAI.amIAI = true;
 
             BannedWords.LoadWords();

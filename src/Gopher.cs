@@ -13,7 +13,7 @@ public class Gopher : MonoBehaviour
 	public UILabel text;
 	public bool hidden;
 
-	float timeLeft;
+	float blinkTimer;
 	float gopherLeft;
 	
 	void Start()
@@ -66,18 +66,18 @@ public class Gopher : MonoBehaviour
 
 
 		// Cycle: closed for 3 s, then eyes 0, 1 and 2 in turn until 3.5 s, then restart.
-		timeLeft += Time.deltaTime;
+		blinkTimer += Time.deltaTime;
 
-		if (timeLeft < 3.0f) {
+		if (blinkTimer < 3.0f) {
 			eyes[0].SetActive(false);
 			eyes[1].SetActive(false);
 			eyes[2].SetActive(false);
-		} else if (timeLeft > 3.0f && timeLeft < 3.1) {
+		} else if (blinkTimer > 3.0f && blinkTimer < 3.1) {
 			eyes[0].SetActive(true);
-		} else if (timeLeft < 3.4) {
+		} else if (blinkTimer < 3.4) {
 			eyes[0].SetActive(false);
 			eyes[1].SetActive(true);
-		} else if (timeLeft < 3.5) {
+		} else if (blinkTimer < 3.5) {
 			eyes[0].SetActive(false);
 			eyes[1].SetActive(false);
 			eyes[2].SetActive(true);
@@ -85,7 +85,7 @@ public class Gopher : MonoBehaviour
 			eyes[0].SetActive(false);
 			eyes[1].SetActive(false);
 			eyes[2].SetActive(false);
-			timeLeft = 0.0f;
+			blinkTimer = 0.0f;
 		}
 
 	}

@@ -29,11 +29,11 @@ public class LoadScreenMenu : MonoBehaviour {
 			MultiplayerManager.instance.aiInGame = true;
 			BannedWords.LoadWords();
 			// The same index picks both name and avatar, so they stay paired.
-			int num = UnityEngine.Random.Range(0, BannedWords.aiNames.Length);
-			MultiplayerManager.instance.aiName = BannedWords.aiNames[num];
+			int aiIndex = UnityEngine.Random.Range(0, BannedWords.aiNames.Length);
+			MultiplayerManager.instance.aiName = BannedWords.aiNames[aiIndex];
 			MultiplayerManager.instance.aiTrail = UnityEngine.Random.Range(0, 12);
 			MultiplayerManager.instance.aiBall = UnityEngine.Random.Range(0, 19);
-			MultiplayerManager.instance.aiAvatar = BannedWords.aiAvatar[num];
+			MultiplayerManager.instance.aiAvatar = BannedWords.aiAvatar[aiIndex];
 			MultiplayerManager.instance.af.SelectYourImage(MultiplayerManager.instance.aiAvatar, MultiplayerManager.instance.aiName);
 			// The room is closed so nobody joins a game that already has an AI opponent.
 			PhotonNetwork.room.open = false;

@@ -131,14 +131,14 @@ public class RotatePlanet : MonoBehaviour {
 	/// </summary>
 	public static void generateRandomCourse(int length)
 	{
-		List<Vector2> levelNames = new List<Vector2>();
+		List<Vector2> holePool = new List<Vector2>();
 		for(int i = 0; i < levelThemes.Length; i++)
 		{
 			for(int j = 0; j < levelThemes[i].unlocked; j++)
 			{
 				if(levelThemes[i].released)
 				{
-					levelNames.Add(new Vector2(i,j));
+					holePool.Add(new Vector2(i,j));
 				}
 				
 			}
@@ -151,18 +151,18 @@ public class RotatePlanet : MonoBehaviour {
 		TournamentHits = 0;
 		while(increment < length && !done)
 		{
-			if(levelNames.Count < 1)
+			if(holePool.Count < 1)
 			{
 				done = true;
 				
 			}
 			else
 			{
-				int rnd = GetRandomNumber(0,levelNames.Count);
-				TournamentQueue[increment].levelNumber = (int)levelNames[rnd].y;
-				TournamentQueue[increment].par = levelThemes[(int)levelNames[rnd].x].pars[(int)levelNames[rnd].y];
-				TournamentQueue[increment].planet = (PlanetName)(int)levelNames[rnd].x;
-				levelNames.RemoveAt(rnd);
+				int rnd = GetRandomNumber(0,holePool.Count);
+				TournamentQueue[increment].levelNumber = (int)holePool[rnd].y;
+				TournamentQueue[increment].par = levelThemes[(int)holePool[rnd].x].pars[(int)holePool[rnd].y];
+				TournamentQueue[increment].planet = (PlanetName)(int)holePool[rnd].x;
+				holePool.RemoveAt(rnd);
 				// TournamentPar is the sum of the pars of every hole drawn.
 				TournamentPar += TournamentQueue[increment].par;
 				increment++;
