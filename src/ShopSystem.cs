@@ -49,7 +49,7 @@ public class ShopSystem : MonoBehaviour {
 
     /// <summary>
     /// This re-shows the renderer and object kept by the ball OpenBuy, and the theme and trail
-    /// buttons' markers. In the shown code, refreshNeeded is only ever set to true.
+    /// buttons' markers. refreshNeeded is only ever set to true.
     /// </summary>
     private void RefreshPurchases()
     {
